@@ -208,6 +208,7 @@ public static class Host {
 			Make ("gangster_audio", car, "gangster_audio");
 		}
 		gm.vc = cars[0].GetComponent<VehicleController> ();
+		gm.gameObject.AddComponent<SelectedVehicle> ().cars = cars;
 
 		GameObject police1 = Police ("police_car1", true);
 		police1.AddComponent<PoliceCarChase> ();

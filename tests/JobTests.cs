@@ -53,4 +53,15 @@ public class JobTests {
 		Assert.True (Shown ("Level0") && !Shown ("Level1"));
 		Assert.Equal (Position ("start"), Position ("car0"));
 	}
+
+	[Fact]
+	public void CarBoughtAndSelectedInTheShopIsTheOneDriven () {
+		Start ();
+		Play (0);
+		Run ("enter car0 end", "click btnEvents Home", "click BtnEvents Play", "click Select", "click Next", "click Unlock", "click select", "wait 0.02");
+		Assert.True (Shown ("car1") && !Shown ("car0") && !Shown ("car2"));
+		Assert.Equal (Position ("start"), Position ("car1"));
+		Run ("click btnEvents Buttons", "click btnSteerInput 1");
+		Assert.Equal (1, Car ("car1").steerInput);
+	}
 }
