@@ -147,6 +147,7 @@ public static class Host {
 		shop.cars = carPrices.Select ((price, i) => Make ("car" + i)).ToArray ();
 		shop.carProperties = carPrices.Select ((price, i) => Make ("car" + i + "Properties")).ToArray ();
 		shop.uiBtn = Objects ("SelectButton", "UnlockButton", "NewestOwnedSign", "LockedSign");
+		foreach (GameObject button in shop.uiBtn) button.SetActive (false);
 		shop.cash_text = Add<Text> ("CashText");
 		shop.purchase_price = Add<Text> ("PriceText");
 	}
