@@ -208,7 +208,6 @@ public static class Host {
 			car.AddComponent<SphereCollider> ();
 			Make ("gangster_audio", car, "gangster_audio");
 		}
-		gm.vc = cars[0].GetComponent<VehicleController> ();
 		gm.gameObject.AddComponent<SelectedVehicle> ().cars = cars;
 
 		GameObject police1 = Police ("police_car1", true);
