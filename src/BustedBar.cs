@@ -8,6 +8,7 @@ public class BustedBar : MonoBehaviour {
 	/// </summary>
 	public float[] busted_time = new float[10];
 	public bool away = true;
+	public int touching; // police cars touching the player; away turns true when the last one leaves
 	
 	// Use this for initialization
 	void Start () {

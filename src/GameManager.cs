@@ -181,7 +181,7 @@ public class GameManager : MonoBehaviour {
 		}
 
 		if(PlayerPrefs.GetInt("SoundSystem") == 0){
-			GameObject.FindWithTag("gangster").SetActive(false);
+			dummy.SetActive(false);
 			GameObject.FindWithTag("police_audio").GetComponent<AudioSource>().enabled = false;
 			GameObject.FindWithTag("MainCamera").GetComponent<AudioSource>().enabled = false;
 		}
@@ -216,7 +216,7 @@ public class GameManager : MonoBehaviour {
 
 		if(PlayerPrefs.GetInt("SoundSystem") == 0){
 			GameObject.FindWithTag("police_audio").GetComponent<AudioSource>().enabled = false;
-			GameObject.FindWithTag("gangster").SetActive(false);
+			dummy.SetActive(false);
 		}
 
 		ad.clip = levelFailed;

@@ -48,6 +48,7 @@ public class OtherPolice : MonoBehaviour {
 			Destroy(other.gameObject);
 		}
 		if (other.tag == "gangster") {
+			bb.touching++;
 			bb.away = false;
 		}
 	}
@@ -67,7 +68,7 @@ public class OtherPolice : MonoBehaviour {
 	
 	void OnTriggerExit(Collider other){
 		if (other.tag == "gangster") {
-			bb.away = true;
+			bb.away = --bb.touching == 0;
 		}
 	}
 }

@@ -88,6 +88,7 @@ public class PoliceCarChase : MonoBehaviour {
 			Destroy(other.gameObject);
 		}
 		if (other.tag == "gangster") {
+			bb.touching++;
 			bb.away = false;
 			CancelInvoke("callInvloke");
 		}
@@ -112,7 +113,7 @@ public class PoliceCarChase : MonoBehaviour {
 	void OnTriggerExit(Collider other){
 		if (other.tag == "gangster") {
 			GameObject.FindWithTag ("police_audio").GetComponent<AudioSource> ().volume = 0.5f;
-			bb.away = true;
+			bb.away = --bb.touching == 0;
 		}
 	}
 }

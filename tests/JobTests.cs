@@ -226,6 +226,11 @@ public class JobTests {
 		Run ("wait 0.4");
 		Assert.True (Shown ("BustedPanel"));
 		Assert.Equal ("Busted", Text ("Message"));
+		// With sound on the car is switched off; a later Busted or TimeUp still runs.
+		GameManager gm = GameObject.Find ("Game Manager").GetComponent<GameManager> ();
+		gm.Busted ();
+		gm.TimeUp ();
+		Assert.True (Shown ("TimeUpPanel"));
 	}
 
 	[Fact]
@@ -349,6 +354,11 @@ public class JobTests {
 		Play (3);
 		Run ("enter police_car2 car0", "wait 2");
 		Assert.InRange (Health (), 89, 91);
+		// Either car parting leaves the other draining.
+		Run ("enter police_car1 car0", "wait 1", "exit police_car2 car0", "wait 1");
+		Assert.InRange (Health (), 61, 64);
+		Run ("enter police_car2 car0", "exit police_car1 car0", "wait 1");
+		Assert.InRange (Health (), 56, 59);
 	}
 
 	[Fact]
