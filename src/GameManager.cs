@@ -112,8 +112,7 @@ public class GameManager : MonoBehaviour {
 		// stores 700.
 		saved_cash = PlayerPrefs.GetInt ("PlayerScore"); // get previously saved cash
 
-		int final = saved_cash + level_cash[level];
-		PlayerPrefs.SetInt ("PlayerScore", final);
+		PlayerPrefs.SetInt ("PlayerScore", saved_cash + level_cash[level]);
 	}
 
 	public void ShowGameCash(){
